@@ -23,9 +23,9 @@ public class VendingMachineSkinButton : MonoBehaviour
             }
         }
 
-        // Skins are numbered from 1 and keys from 0, so Skin3 reads Currency_2_Unlocked. A missing
-        // key reads 0 and shows "Unlock".
-        if(PlayerPrefs.GetInt("Currency_" + (Num - 1) + "_Unlocked") == 1)
+        // Skins are numbered from 1 and keys from 0, so Skin3 reads VendingMachineSkin_2_Unlocked. A
+        // missing key reads 0 and shows "Unlock".
+        if(PlayerPrefs.GetInt("VendingMachineSkin_" + (Num - 1) + "_Unlocked") == 1)
         {
             Unlocked = true;
             SelectUnlockButtonText.text = "Select";

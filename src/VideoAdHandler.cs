@@ -95,6 +95,8 @@ public class VideoAdHandler : MonoBehaviour
 
 	void OnVideoCompleted()
 	{
+		if (callBack != null)
+			callBack.Invoke();
 	}
 	void OnVideoFailed()
 	{
