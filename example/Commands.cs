@@ -118,19 +118,13 @@ public static class Commands
     /// </summary>
     static void Press(GameObject Target)
     {
-        foreach (Component C in Target.GetComponents<Component>())
+        foreach (IPointerDownHandler Handler in Target.GetComponents<IPointerDownHandler>())
         {
-            if (C is IPointerDownHandler)
-            {
-                ((IPointerDownHandler)C).OnPointerDown(new PointerEventData());
-            }
+            Handler.OnPointerDown(new PointerEventData());
         }
-        foreach (Component C in Target.GetComponents<Component>())
+        foreach (IPointerUpHandler Handler in Target.GetComponents<IPointerUpHandler>())
         {
-            if (C is IPointerUpHandler)
-            {
-                ((IPointerUpHandler)C).OnPointerUp(new PointerEventData());
-            }
+            Handler.OnPointerUp(new PointerEventData());
         }
     }
 

@@ -49,13 +49,7 @@ namespace UnityEngine
             List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
             foreach (GameObject Go in Objects.ToArray())
             {
-                foreach (Component C in Go.Components.ToArray())
-                {
-                    if (C is MonoBehaviour)
-                    {
-                        Behaviours.Add((MonoBehaviour)C);
-                    }
-                }
+                Behaviours.AddRange(Go.GetComponents<MonoBehaviour>());
             }
             foreach (MonoBehaviour B in Behaviours)
             {
@@ -106,13 +100,8 @@ namespace UnityEngine
 
         static void Wake(GameObject Go, bool Again)
         {
-            foreach (Component C in Go.Components.ToArray())
+            foreach (MonoBehaviour B in Go.GetComponents<MonoBehaviour>())
             {
-                MonoBehaviour B = C as MonoBehaviour;
-                if (B == null)
-                {
-                    continue;
-                }
                 if (!B.Awoken)
                 {
                     B.Awoken = true;
@@ -226,15 +215,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (GameObject Go in Engine.Objects)
-            {
-                T C = Go.GetComponent<T>();
-                if (C != null && Go.activeInHierarchy)
-                {
-                    return C;
-                }
-            }
-            return null;
+            T[] Found = FindObjectsOfType<T>();
+            return Found.Length > 0 ? Found[0] : null;
         }
 
         /// <summary>
@@ -257,7 +239,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         public string tag = "Untagged";
-        internal readonly List<Component> Components = new List<Component>();
+        readonly List<Component> Components = new List<Component>();
         bool Active = true;
 
         public GameObject(string Name)
@@ -296,14 +278,8 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            foreach (Component C in Components)
-            {
-                if (C is T)
-                {
-                    return (T)(object)C;
-                }
-            }
-            return default(T);
+            T[] Found = GetComponents<T>();
+            return Found.Length > 0 ? Found[0] : default(T);
         }
 
         public T[] GetComponents<T>()
