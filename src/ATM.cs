@@ -158,6 +158,7 @@ public class ATM : MonoBehaviour
 
         InsertWithdrawText = string.Empty;
         InsertPinCodeTextField.text = string.Empty;
+        InsertWithdrawTextField.text = string.Empty;
         TopText.text = "CHIEF GAMER";
         UI_Numbers.SetActive(false);
         DisableTutorialSteps();

@@ -113,8 +113,8 @@ public class CashRegisterManager : MonoBehaviour
                         GM.SM.ClickSound();
                         
                         // At most 7 items may be picked, which matches the upper limit checked in
-                        // GoToRegister.
-                        if (PickedItems.Count >= 7)
+                        // GoToRegister; a picked item can still be unpicked.
+                        if (PickedItems.Count >= 7 && !hit.transform.GetComponent<Item>().Picked)
                         {
                             Debug.Log("Basked Full");
                             return;
@@ -628,13 +628,14 @@ public class CashRegisterManager : MonoBehaviour
         int CentValue = 0;
 
         // This check and the next only return -1 when CanSendError is true; with it false a failed
-        // parse leaves that part at 0 and the sum is still returned.
+        // parse leaves that part at 0 and the sum is still returned. Empty cents, as in "12,",
+        // count as 0 either way.
         if (!int.TryParse(arr[0], out DollarValue) && CanSendError)
         {
             StartCoroutine(ShowError("ERROR"));
             return -1;
         }
-        if (!int.TryParse(arr[1], out CentValue) && CanSendError)
+        if (arr[1].Length > 0 && !int.TryParse(arr[1], out CentValue) && CanSendError)
         {
             StartCoroutine(ShowError("ERROR"));
             return -1;

@@ -18,11 +18,14 @@ public class CurrencyButton : MonoBehaviour {
         Atm = FindObjectOfType<ATM>();
 
         // Num ends up as the last run of digits in the object's name; button numbers start at 1
-        // while currency indexes start at 0.
+        // while currency indexes start at 0. Empty pieces before or after the digits are skipped.
         string[] numbers = Regex.Split(this.transform.name, @"\D+");
         foreach (string value in numbers)
         {
-            int.TryParse(value, out Num);
+            if (value.Length > 0)
+            {
+                int.TryParse(value, out Num);
+            }
         }
 
         if (PlayerPrefs.GetInt("Currency_" + (Num-1) + "_Unlocked") == 1)

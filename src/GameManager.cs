@@ -155,6 +155,7 @@ public class GameManager : MonoBehaviour {
         }
 
         GameTimer += Time.deltaTime;
+        TutorialTimer += Time.deltaTime;
 
         if (TutorialTimer >= 1.0f)
         {
@@ -184,8 +185,6 @@ public class GameManager : MonoBehaviour {
         {
             UI_Tut_2.SetActive(false);
             UI_Tut_3.SetActive(true);
-
-            UI_Tutorial.SetActive(false);
         }
         else if (UI_Tut_3.activeSelf && tutorialint == 2)
         {

@@ -76,6 +76,7 @@ public class Item : MonoBehaviour {
         Tr.position = StartPos;
         Tr.eulerAngles = StartRot;
         InUse = false;
+        enabled = false;
         SetPrice();
         HidePrice();
         PickedArrow.SetActive(false);
@@ -93,6 +94,8 @@ public class Item : MonoBehaviour {
         Tr.eulerAngles = new Vector3( Tr.eulerAngles.x, 0 ,Tr.eulerAngles.z);
 
         CurrentTarget = Tra.position;
+        InPosition = false;
+        InFinishPosition = false;
 
         PickedArrow.SetActive(false);        
       

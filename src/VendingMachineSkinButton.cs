@@ -13,12 +13,12 @@ public class VendingMachineSkinButton : MonoBehaviour
     {
         GM = FindObjectOfType<GameManager>();
 
-        // Splitting on non-digit runs turns "Skin3" into "" and "3". Each TryParse overwrites Num,
-        // and a failed one sets it to 0, so the name must end in digits.
+        // Splitting on non-digit runs turns "Skin3" into "" and "3". Empty pieces are skipped, so
+        // Num is the last run of digits, also in a name such as "Skin (3)".
         string[] words = Regex.Split(transform.name, @"\D+");
         foreach (string word in words)
         {
-            if (int.TryParse(word, out Num))
+            if (word.Length > 0 && int.TryParse(word, out Num))
             {
             }
         }

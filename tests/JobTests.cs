@@ -74,6 +74,7 @@ public class JobTests : Session
         Assert.True(GM.UI_SkinsMenu.activeSelf);
         Assert.Equal("Select", TextOf("Skin1Label"));
         Assert.Equal("Unlock", TextOf("Skin2Label"));
+        GameObject Skin2 = Find("Skin2");
         Printed();
         Run("click Skin2 SelectOrUnlockVendingMachineSkin");
         Assert.Contains("Ad: rewarded video", Printed());
@@ -81,6 +82,7 @@ public class JobTests : Session
         Assert.Equal(1, PlayerPrefs.GetInt("SelectedMaterial"));
         Assert.False(GM.UI_SkinsMenu.activeSelf);
 
+        Skin2.name = "Skin (2)";
         Run("key Escape");
         Assert.Equal("Select", TextOf("Skin2Label"));
         Assert.True(GM.NewSkinsTextObject.activeSelf);
@@ -94,6 +96,7 @@ public class JobTests : Session
         Play();
         Run("click GameManager ShowCurrencyMenu");
         Assert.Equal("Unlock", TextOf("Currency2Label"));
+        GameObject Currency2 = Find("Currency2");
         Run("click Currency2 SwitchCurrency");
         Assert.Equal(ATM.MoneyTypes.Euro, Atm.MoneyType);
         Assert.Equal(1, PlayerPrefs.GetInt("SelectedCurrency"));
@@ -105,6 +108,7 @@ public class JobTests : Session
         Run("tap ClientMoney");
         Assert.StartsWith("€", TextOf("Balance"));
 
+        Currency2.name = "Currency (2)";
         Run("click GameManager ShowCurrencyMenu");
         Assert.Equal("Select", TextOf("Currency2Label"));
         Run("click Currency1 SwitchCurrency");
@@ -198,10 +202,12 @@ public class JobTests : Session
     public void Job11_RingUpEachPickedItem()
     {
         Play();
-        Run("click GameManager GotoPickItems", "tap Item1", "tap Item2", "click GameManager GoToRegister");
+        Run("click GameManager GotoPickItems", "tap Item1", "tap Item2", "click GameManager GoToRegister", "wait 2");
         Assert.Equal("$1,25", CRM.Items[0].TXT.text);
+        Assert.True(CRM.Items[0].InPosition);
         Type("AddToCurrentCost", "1,25");
         Run("click GameManager SubmitItem");
+        Assert.False(CRM.Items[0].InPosition);
         Assert.Equal("TOTAL", TextOf("RegisterButton"));
         Assert.Same(CRM.Items[1], CRM.CurrentItem);
         Type("AddToCurrentCost", "1,99");
