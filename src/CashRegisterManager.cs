@@ -504,7 +504,7 @@ public class CashRegisterManager : MonoBehaviour
                     Debug.Log("Order Finished!");
 
                     TotalOrNexttext.text = "OPEN";
-                    CM.ShowMoney(CaluclateClientMoney());
+                    CM.ShowMoney(CalculateClientMoney());
 
                     ShowStep(EnumSteps.OpenDrawer);
                 }
@@ -529,7 +529,7 @@ public class CashRegisterManager : MonoBehaviour
         CurrentPriceText.text = CurrentCost;
     }
 
-    public int CaluclateClientMoney()
+    public int CalculateClientMoney()
     {
         Debug.Log("CM.CreditCardActive: " + CM.CreditCardActive);
 
@@ -550,7 +550,7 @@ public class CashRegisterManager : MonoBehaviour
 
     public void AcceptClientMoney()
     {
-        CashBack = CaluclateClientMoney();
+        CashBack = CalculateClientMoney();
         AcceptedClientMoney = true;
     }
 

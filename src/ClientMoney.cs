@@ -93,15 +93,15 @@ public class ClientMoney : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets up to A entries of Array and stops early once A exceeds the array length.
+    /// Sets up to Count entries of Objects and stops early once Count exceeds the array length.
     /// </summary>
-    public void ActivateStacks(GameObject[] Array, int A, bool SET = true)
+    public void ActivateStacks(GameObject[] Objects, int Count, bool Active = true)
     {
-        for (int i = 0; i < A; i++)
+        for (int i = 0; i < Count; i++)
         {
-            if(i < Array.Length)
+            if(i < Objects.Length)
             {
-                Array[i].SetActive(SET);
+                Objects[i].SetActive(Active);
             }
             else
             {

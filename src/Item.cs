@@ -89,11 +89,11 @@ public class Item : MonoBehaviour {
 
     private Vector3 StartRot;
 
-    public void MoveToPosition(Transform Tra, bool fp = false)
+    public void MoveToPosition(Transform Target, bool ToFinishPosition = false)
     {
         Tr.eulerAngles = new Vector3( Tr.eulerAngles.x, 0 ,Tr.eulerAngles.z);
 
-        CurrentTarget = Tra.position;
+        CurrentTarget = Target.position;
         InPosition = false;
         InFinishPosition = false;
 
@@ -101,11 +101,11 @@ public class Item : MonoBehaviour {
       
         Debug.Log("MTP");
 
-        MoveToFinishPosition = fp;
+        MoveToFinishPosition = ToFinishPosition;
 
         InUse = true;
         enabled = true;
-        if (fp)
+        if (ToFinishPosition)
         {
             // The price is blanked at the finish spot. Reset restores it through SetPrice.
             TXT.text = string.Empty;

@@ -45,9 +45,9 @@ public class RuleTests : Session
     public void ChangeIsTheTotalRoundedUpToAWhole100Less()
     {
         CRM.TotalCost = 1234;
-        Assert.Equal(66, CRM.CaluclateClientMoney());
+        Assert.Equal(66, CRM.CalculateClientMoney());
         CRM.TotalCost = 1300;
-        Assert.Equal(0, CRM.CaluclateClientMoney());
+        Assert.Equal(0, CRM.CalculateClientMoney());
 
         Play();
         RingUp("Item6");
