@@ -81,9 +81,8 @@ public class ATM : MonoBehaviour
 
         // Four digits, each 0–9, joined as a string so leading zeros stay, e.g. "0427".
         // AcceptPinCode compares strings, so the player must type the zeros too.
-        CurrentPincode = string.Empty + Random.Range(0, 10) + string.Empty
-                         + Random.Range(0, 10) + string.Empty + Random.Range(0, 10) +
-                         string.Empty + Random.Range(0, 10);
+        CurrentPincode = string.Empty + Random.Range(0, 10) + Random.Range(0, 10)
+                         + Random.Range(0, 10) + Random.Range(0, 10);
 
         MainCam = Camera.main.transform;
         ReturnButton.SetActive(false);

@@ -317,8 +317,6 @@ public class CashRegisterManager : MonoBehaviour
     {
         Debug.Log("New Item");
         CurrentItem = null;
-        int RandomItem = Random.Range(0, Items.Length);
-        
 
         // CurrentItemInPicked must stay below PickedItems.Count; it is reset to 0 in Reset and
         // advanced once per call.
@@ -653,7 +651,6 @@ public class CashRegisterManager : MonoBehaviour
     /// </summary>
     public string CentsToString(int num)
     {
-        string txt = string.Empty;
         int NewCents = num;
         int Dollars = 0;
 
@@ -663,17 +660,7 @@ public class CashRegisterManager : MonoBehaviour
             Dollars++;
         }
 
-        string dollStr = Dollars.ToString();
         string centStr = NewCents.ToString();
-
-        if (Dollars < 10)
-        {
-            dollStr = "0" + Dollars.ToString();
-        }
-        if (Dollars <= 0)
-        {
-            dollStr = "00";
-        }
 
         if (NewCents < 10)
         {
@@ -684,9 +671,7 @@ public class CashRegisterManager : MonoBehaviour
             centStr = "00";
         }
 
-        txt = string.Empty + Dollars.ToString() + "," + centStr.ToString();
-
-        return txt;
+        return Dollars + "," + centStr;
     }
 
 

@@ -220,13 +220,6 @@ public class GameManager : MonoBehaviour {
 
         // Requires an ATM component on this same GameObject.
         GetComponent<ATM>().Reset();
-
-        if (EndlessMode)
-        {
-            return;
-        }
-
-        int LevelID = Levels[CurrentLevel];
     }
 
     public void NextLevel()
@@ -530,7 +523,7 @@ public class GameManager : MonoBehaviour {
     public void AddMoney(int Cents)
     {
         MoneyInWOF += Cents;
-        MoneyInWOFTxt.text = "" + MoneyInWOF + "";
+        MoneyInWOFTxt.text = MoneyInWOF.ToString();
         if (MoneyInWOF > 9999) { MoneyInWOFTxt.text = "9999"; }
     }
 

@@ -58,11 +58,6 @@ public class VideoAdHandler : MonoBehaviour
 
 	public void ShowAdvertisement()
 	{
-		var options = new ShowOptions
-		{
-			resultCallback = OnVideoCompleted
-		};
-
 		if (HZIncentivizedAd.IsAvailable())
 		{
 			HZIncentivizedAd.Show();
