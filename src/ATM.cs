@@ -29,7 +29,7 @@ public class ATM : MonoBehaviour
 
     public static ATM Instance;
     public GameObject[] MoneyPools;
-    public PinCard PC; // 0 = insert pincard, 1 = insert pincode, 2 = insert withdraw amount, 3 = get pincard, 4 = collect money
+    public PinCard PC;
     public MoneyTypes MoneyType = MoneyTypes.Dollar;
 
     public GameManager GM;

@@ -18,8 +18,9 @@ public class VendingMachineSkinButton : MonoBehaviour
         string[] words = Regex.Split(transform.name, @"\D+");
         foreach (string word in words)
         {
-            if (word.Length > 0 && int.TryParse(word, out Num))
+            if (word.Length > 0)
             {
+                int.TryParse(word, out Num);
             }
         }
 

@@ -37,7 +37,7 @@ public class VideoAdHandler : MonoBehaviour
 					FindObjectOfType<GameManager>().tutorialint = 0;
 					FindObjectOfType<GameManager>().NextTutorial();
 				}
-				if(PlayerPrefs.GetInt("RewardVideoReward") == 3)//Skin
+				if(PlayerPrefs.GetInt("RewardVideoReward") == 3)//Currency
 				{
 
 					PlayerPrefs.SetInt("Currency_" + FindObjectOfType<GameManager>().SelectedCurrency + "_Unlocked",1);
