@@ -9,12 +9,12 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/JOBS.md, typed into the example as a player would.
+/// One test a job, typed into the example as a player would.
 /// </summary>
 public class JobTests : Session
 {
     [Fact]
-    public void Job01_LaunchShowsMainMenuAndRestoresSavedSkinAndCurrency()
+    public void LaunchShowsMainMenuAndRestoresSavedSkinAndCurrency()
     {
         string Launched = Printed();
         Assert.True(GM.UI_MainMenu.activeSelf);
@@ -32,7 +32,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job02_StartGameFadesToTheLevel()
+    public void StartGameFadesToTheLevel()
     {
         Run("click GameManager StartGame");
         Assert.True(GM.PauseGame);
@@ -47,7 +47,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job03_Menus()
+    public void Menus()
     {
         Play();
         Run("click GameManager PauseTheGame");
@@ -67,7 +67,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job04_SkinsUnlockByVideoAndEachButtonReadsItsOwnKey()
+    public void SkinsUnlockByVideoAndEachButtonReadsItsOwnKey()
     {
         Play();
         Run("key Escape");
@@ -91,7 +91,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job05_CurrenciesUnlockByVideoAndPayOutInTheirNotes()
+    public void CurrenciesUnlockByVideoAndPayOutInTheirNotes()
     {
         Play();
         Run("click GameManager ShowCurrencyMenu");
@@ -116,7 +116,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job06_InstantCashAddsToTheCounterShownAtMost9999()
+    public void InstantCashAddsToTheCounterShownAtMost9999()
     {
         Play();
         Run("click GameManager InstantCash");
@@ -127,7 +127,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job07_CoinsFlyInAndPayTheirValueUntilThePoolIsUsedUp()
+    public void CoinsFlyInAndPayTheirValueUntilThePoolIsUsedUp()
     {
         Run("key Alpha1");
         Assert.False(GM.Pool_Coins_1d[0].activeSelf);
@@ -145,7 +145,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job08_AtmRoundPaysTheAmountAndEverySecondRoundEndsTheLevel()
+    public void AtmRoundPaysTheAmountAndEverySecondRoundEndsTheLevel()
     {
         Play();
         AtmToMoney();
@@ -163,7 +163,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job09_ShopSellsAffordableItemsWhichFlyToTheTargetAndReturn()
+    public void ShopSellsAffordableItemsWhichFlyToTheTargetAndReturn()
     {
         Play();
         Run("tap CardTarget", "wait 1.2");
@@ -186,7 +186,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job10_PickItemsThenGoToTheRegister()
+    public void PickItemsThenGoToTheRegister()
     {
         Play();
         Run("click GameManager GotoPickItems", "tap Item1", "tap Item2", "tap Item2");
@@ -199,7 +199,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job11_RingUpEachPickedItem()
+    public void RingUpEachPickedItem()
     {
         Play();
         Run("click GameManager GotoPickItems", "tap Item1", "tap Item2", "click GameManager GoToRegister", "wait 2");
@@ -218,7 +218,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job12_PaymentTakesTheMoneyAndGivesTheChange()
+    public void PaymentTakesTheMoneyAndGivesTheChange()
     {
         Play();
         RingUp("Item1");
@@ -245,7 +245,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job13_BaggingEveryItemResetsTheRegisterAndFinishesTheLevel()
+    public void BaggingEveryItemResetsTheRegisterAndFinishesTheLevel()
     {
         Play();
         RingUp("Item1", "Item2");
@@ -260,7 +260,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job14_LevelFinishRatePromptAndInterstitialsCycle()
+    public void LevelFinishRatePromptAndInterstitialsCycle()
     {
         Play();
         string[] Seen = new string[4];
@@ -282,7 +282,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job15_RegisterCurrencySwitchesSymbolsDrawerAndPrice()
+    public void RegisterCurrencySwitchesSymbolsDrawerAndPrice()
     {
         Play();
         Run("click GameManager GotoPickItems", "tap Item4", "click GameManager GoToRegister", "click GameManager SwitchMoneyType Euro");
@@ -294,7 +294,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job16_EachSoundPlaysItsClip()
+    public void EachSoundPlaysItsClip()
     {
         Printed();
         foreach (MethodInfo M in typeof(SoundManager).GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
@@ -313,7 +313,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job17_SmallParts()
+    public void SmallParts()
     {
         Run("click ClearKey");
         Material Key = Find("ClearKey").GetComponent<MeshRenderer>().material;
@@ -331,7 +331,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job18_RewardedVideoCallbacks()
+    public void RewardedVideoCallbacks()
     {
         bool Done = false;
         bool Failed = false;
@@ -351,7 +351,7 @@ public class JobTests : Session
     }
 
     [Fact]
-    public void Job19_IsSameOrSubclassOf()
+    public void IsSameOrSubclassOfHoldsForTheTypeAndItsBases()
     {
         Assert.True(Atm.IsSameOrSubclassOf<MonoBehaviour>());
         Assert.False(Atm.IsSameOrSubclassOf<GameManager>());
