@@ -12,7 +12,7 @@ public class CurrencyButton : MonoBehaviour {
     void OnEnable ()
     {
         // Currency 0 is always marked unlocked so there is always one currency to select.
-        PlayerPrefs.SetInt("Currency_" + 0 + "_Unlocked", 1);
+        PlayerPrefs.SetInt("Currency_0_Unlocked", 1);
 
         GM = FindObjectOfType<GameManager>();
         Atm = FindObjectOfType<ATM>();
